@@ -161,8 +161,8 @@ namespace CancelationExamples
                 //który zawiera wyjątek OperationCanceledException. 
 
                 ct.ThrowIfCancellationRequested();
-                var i = true;
-                while (i)
+                var pracuj = true;
+                while (pracuj)
                 {
                     Console.WriteLine("Zadanie do anulowania coś tam robi");
                     Thread.Sleep(500);
